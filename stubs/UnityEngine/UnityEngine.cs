@@ -311,7 +311,7 @@ namespace UnityEngine
     {
         public static void CaptureScreenshot(string filename)
         {
-            PngBuilder png = PngBuilder.Create(Screen.width, Screen.height, false);
+            PngBuilder png = PngBuilder.Create(Screen.width, Screen.height, true);
             for (int y = 0; y < Screen.height; y++)
             {
                 for (int x = 0; x < Screen.width; x++)
