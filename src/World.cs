@@ -347,7 +347,7 @@ public class World : MonoBehaviour
     }
     /// <summary>
     /// The order matters to CellBehavior. Indices 0 to 3 are the four orthogonal steps and 4 to 7
-    /// are the diagonals, but the rate split there falls at index 4, not 3.
+    /// are the diagonals, and the rate split there falls between them.
     /// </summary>
     public readonly static Vector2Int[] faceChecks =
     {
@@ -412,12 +412,11 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    // Index 4 of faceChecks is the first diagonal, so this branch
-                                    // covers the four orthogonal neighbours plus that diagonal.
-                                    // The 1-in-30 roll applies to indices 0 to 4 and the 1-in-15
-                                    // roll to 5 to 7, so three diagonals are claimed twice as
-                                    // often per tick as the other five neighbours.
-                                    if (i <= 4)
+                                    // Indices 0 to 3 of faceChecks are the four orthogonal
+                                    // neighbours and take the 1-in-30 roll; the four diagonals, 4
+                                    // to 7, take the 1-in-15 roll, so each diagonal is claimed
+                                    // twice as often per tick as each orthogonal neighbour.
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -464,7 +463,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);
@@ -497,7 +496,7 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    if (i <= 4)
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -527,7 +526,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);
@@ -560,7 +559,7 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    if (i <= 4)
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -590,7 +589,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);
@@ -623,7 +622,7 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    if (i <= 4)
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -653,7 +652,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);
@@ -686,7 +685,7 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    if (i <= 4)
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -716,7 +715,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);
@@ -749,7 +748,7 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    if (i <= 4)
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -779,7 +778,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);
@@ -812,7 +811,7 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    if (i <= 4)
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -842,7 +841,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);
@@ -875,7 +874,7 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    if (i <= 4)
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -905,7 +904,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);
@@ -938,7 +937,7 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    if (i <= 4)
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -968,7 +967,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);
@@ -1001,7 +1000,7 @@ public class World : MonoBehaviour
                                 if (CurrentCell.Power > CurrentCell.GetNeighbours(i).Power)
                                 {
                                     int Rand;
-                                    if (i <= 4)
+                                    if (i < 4)
                                         Rand = Random.Range(0, 30);
                                     else
                                         Rand = Random.Range(0, 15);
@@ -1031,7 +1030,7 @@ public class World : MonoBehaviour
                         if (CurrentCell.GetNeighbours(i) != null && CurrentCell.GetNeighbours(i).CellID == 1)
                         {
                             int Rand;
-                            if (i <= 4)
+                            if (i < 4)
                                 Rand = Random.Range(0, 30);
                             else
                                 Rand = Random.Range(0, 15);

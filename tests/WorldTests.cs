@@ -98,6 +98,26 @@ public class WorldTests
     }
 
     [Fact]
+    public void EveryDiagonalSpreadsAtTheSameRate()
+    {
+        Start("...",
+              ".4.",
+              "...");
+        int towardsMinusOnePlusOne = 0, towardsPlusOneMinusOne = 0;
+        for (int trial = 0; trial < 10000; trial++)
+        {
+            // R loads the map again, then the frame's tick runs once.
+            Frame(KeyCode.R);
+            towardsMinusOnePlusOne += world.GetCellAt(0, 2).CellID == 4 ? 1 : 0;
+            towardsPlusOneMinusOne += world.GetCellAt(2, 0).CellID == 4 ? 1 : 0;
+            Frame();
+        }
+
+        // About 667 each (1 in 15); a diagonal at the orthogonal rate, 1 in 30, gets about 333.
+        Assert.InRange(towardsMinusOnePlusOne - towardsPlusOneMinusOne, -150, 150);
+    }
+
+    [Fact]
     public void PeaceNeverTakesWaterOrAnotherKind()
     {
         Start("3~",
