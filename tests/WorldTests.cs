@@ -170,17 +170,18 @@ public class WorldTests
     [Fact]
     public void RestartLoadsTheMapAgain()
     {
-        Start("...",
-              "...",
-              "~..");
-        Frame(KeyCode.Alpha2);
-        Frames(300);
-        Assert.Equal(new[] { "444", "444", "~44" }, Grid());
-
+        Start("..",
+              "~~");
+        Frame(KeyCode.P);
+        Frame(KeyCode.Alpha1);
         Frame(KeyCode.R);
-        Assert.Equal(new[] { "...", "...", "~.." }, Grid());
+        Assert.Equal(new[] { "..", "~~" }, Grid());
+
+        // The free land is listed anew, not twice: two seeds take it all and a third finds none.
+        Frame(KeyCode.Alpha2);
         Frame(KeyCode.Alpha3);
-        Assert.Contains('5', string.Concat(Grid()));
+        Frame(KeyCode.Alpha4);
+        Assert.Equal("45", string.Concat(Grid()[0].OrderBy(c => c)));
     }
 
     [Fact]
