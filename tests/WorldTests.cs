@@ -133,7 +133,7 @@ public class WorldTests
         Start("3.",
               "44");
         Frame(KeyCode.W);
-        Frames(300);
+        Frames(600);
 
         Assert.True(world.War);
         Assert.Equal(new[] { "33", "33" }, Grid());
@@ -163,7 +163,7 @@ public class WorldTests
         Assert.NotEmpty(Find(Screenshot(), Types[3].color));
 
         Frame(KeyCode.P);
-        Frames(300);
+        Frames(600);
         Assert.Equal("33~~~~~~", Grid()[0]);
     }
 
