@@ -1085,8 +1085,8 @@ public class World : MonoBehaviour
     private void OnGUI()
     {
         // With zoom -256, no offsets, and a 512 by 512 screen, the rectangle starts at (128, 128)
-        // and is 512 wide: (512 - 256) * 2. The offsets move the origin and also widen the size.
+        // and is 512 wide: (512 - 256) * 2. The offsets move the origin only.
         // ScaleToFit keeps the square aspect inside that rectangle.
-        GUI.DrawTexture(new Rect((0 - zoom) /2 + xoffset, (0 - zoom) / 2 + yoffset, ((Screen.width + zoom) * 2) + xoffset, ((Screen.height + zoom) * 2) + yoffset), WorldTexture, ScaleMode.ScaleToFit);
+        GUI.DrawTexture(new Rect((0 - zoom) /2 + xoffset, (0 - zoom) / 2 + yoffset, (Screen.width + zoom) * 2, (Screen.height + zoom) * 2), WorldTexture, ScaleMode.ScaleToFit);
     }
 }

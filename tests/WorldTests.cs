@@ -152,18 +152,19 @@ public class WorldTests
     [Fact]
     public void PauseStopsTheSpreadButNotTheDrawing()
     {
-        Start("..~~~~~~", "~~~~~~~~", "~~~~~~~~", "~~~~~~~~", "~~~~~~~~", "~~~~~~~~", "~~~~~~~~", "~~~~~~~~");
+        // The land is row 7, the picture's top, which the starting view shows.
+        Start("~~~~~~~~", "~~~~~~~~", "~~~~~~~~", "~~~~~~~~", "~~~~~~~~", "~~~~~~~~", "~~~~~~~~", "..~~~~~~");
         Frame(KeyCode.P);
         Frame(KeyCode.Alpha1);
         Frames(200);
 
         Assert.True(world.Paused);
-        Assert.Single(Grid()[0], c => c == '3');
+        Assert.Single(Grid()[7], c => c == '3');
         Assert.NotEmpty(Find(Screenshot(), Types[3].color));
 
         Frame(KeyCode.P);
         Frames(600);
-        Assert.Equal("33~~~~~~", Grid()[0]);
+        Assert.Equal("33~~~~~~", Grid()[7]);
     }
 
     [Fact]
@@ -228,9 +229,11 @@ public class WorldTests
         Start(rows);
         (int x, int y)[] before = Find(Screenshot(), Types[2].color);
 
-        Frame(KeyCode.LeftArrow);
+        Frame(KeyCode.LeftArrow, KeyCode.UpArrow);
         (int x, int y)[] panned = Find(Screenshot(), Types[2].color);
         Assert.True(panned.Min(p => p.x) > before.Max(p => p.x));
+        // Panning only moves the picture: shifted by movespeed each way (down is -y in the shot).
+        Assert.Equal(before.Select(p => (p.x + 5, p.y - 5)), panned);
 
         engine.RunFrame(new KeyCode[0], 1);
         Assert.True(Find(Screenshot(), Types[2].color).Length > panned.Length);
