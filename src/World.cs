@@ -67,6 +67,8 @@ public class World : MonoBehaviour
     }
     private void Restart()
     {
+        // The old texture is not collected by itself, so each restart would keep one more.
+        Destroy(WorldTexture);
         WorldTexture = new Texture2D(WorldSize, WorldSize);
 
         // Land has to be emptied before LoadMap, because LoadMap appends to it and would otherwise

@@ -47,6 +47,14 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Frees the texture's pixels; it is not to be drawn again.
+        /// </summary>
+        public static void Destroy(Texture2D texture)
+        {
+            texture.pixels = null;
+        }
+
+        /// <summary>
         /// Runs the routine at once up to its first yield, then the engine resumes it when its
         /// wait has passed on the frame clock.
         /// </summary>
