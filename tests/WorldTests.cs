@@ -233,7 +233,7 @@ public class WorldTests
         (int x, int y)[] panned = Find(Screenshot(), Types[2].color);
         Assert.True(panned.Min(p => p.x) > before.Max(p => p.x));
         // Panning only moves the picture: shifted by movespeed each way (down is -y in the shot).
-        Assert.Equal(before.Select(p => (p.x + 5, p.y - 5)), panned);
+        Assert.Equal(before.Select(p => (p.x + world.movespeed, p.y - world.movespeed)), panned);
 
         engine.RunFrame(new KeyCode[0], 1);
         Assert.True(Find(Screenshot(), Types[2].color).Length > panned.Length);
