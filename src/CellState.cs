@@ -9,7 +9,7 @@ public class CellState
     /// Looked up on every access; CellID must be a valid index into World.Instance.CellTypes.
     /// </summary>
     public Cell properties => World.Instance.CellTypes[CellID];
-    public CellState(int CellID, int x, int y, float PowerMutaition, int Generation)
+    public CellState(int CellID, int x, int y, float PowerMutation, int Generation)
     {
         this.CellID = CellID;
         this.x = x;
@@ -17,7 +17,7 @@ public class CellState
         this.Generation = Generation;
         // CellID must be assigned before this line, because properties reads it to find the type's
         // StartPower.
-        Power = properties.StartPower + PowerMutaition;
+        Power = properties.StartPower + PowerMutation;
     }
 
     public CellState GetNeighbours(int Index)
