@@ -63,7 +63,7 @@ public class World : MonoBehaviour
         // reads Screen.width and Screen.height to draw.
         Screen.SetResolution(WorldSize, WorldSize, false);
 
-        StartCoroutine(ThreadedTick());
+        StartCoroutine(Tick());
     }
     private void Restart()
     {
@@ -360,7 +360,7 @@ public class World : MonoBehaviour
         new Vector2Int(1,-1), new Vector2Int(-1,-1)
    };
 
-    private IEnumerator ThreadedTick()
+    private IEnumerator Tick()
     {
         while (true)
         {
