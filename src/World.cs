@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public class World : MonoBehaviour
@@ -194,10 +193,9 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                // ToArray copies the whole Land list on every key press just to index into it.
                 // Random.Range with int bounds excludes the upper bound, so rand is always a valid
                 // index here.
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 // Number keys 1 to 9 place element IDs 3 to 11, and key 0 places ID 12.
                 EditCell(newPos.x, newPos.y, 3, 0, 0);
@@ -213,7 +211,7 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 EditCell(newPos.x, newPos.y, 4, 0, 0);
 
@@ -224,7 +222,7 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 EditCell(newPos.x, newPos.y, 5, 0, 0);
 
@@ -235,7 +233,7 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 EditCell(newPos.x, newPos.y, 6, 0, 0);
 
@@ -246,7 +244,7 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 EditCell(newPos.x, newPos.y, 7, 0, 0);
 
@@ -257,7 +255,7 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 EditCell(newPos.x, newPos.y, 8, 0, 0);
 
@@ -268,7 +266,7 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 EditCell(newPos.x, newPos.y, 9, 0, 0);
 
@@ -279,7 +277,7 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 EditCell(newPos.x, newPos.y, 10, 0, 0);
 
@@ -290,7 +288,7 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 EditCell(newPos.x, newPos.y, 11, 0, 0);
 
@@ -301,7 +299,7 @@ public class World : MonoBehaviour
             {
                 int rand = Random.Range(0, Land.Count);
 
-                Vector2Int newPos = Land.ToArray()[rand];
+                Vector2Int newPos = Land[rand];
 
                 EditCell(newPos.x, newPos.y, 12, 0, 0);
 
