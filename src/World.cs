@@ -44,12 +44,12 @@ public class World : MonoBehaviour
         Paused = false;
 
         // The view starts panned by an eighth of the world, which is -64 for a world of 512.
-        xoffset = 0 - WorldSize / 8;
-        yoffset = 0 - WorldSize / 8;
+        xoffset = -WorldSize / 8;
+        yoffset = -WorldSize / 8;
 
         // zoom is subtracted from the draw origin and added to the draw size in OnGUI. More
         // negative values therefore shift the origin and shrink the rectangle.
-        zoom = 0 - WorldSize / 2;
+        zoom = -WorldSize / 2;
 
         WorldTexture = new Texture2D(WorldSize, WorldSize);
         // Point filtering keeps each cell as a hard-edged square when the texture is scaled up.
@@ -163,8 +163,8 @@ public class World : MonoBehaviour
 
         // zoom is clamped from below at -WorldSize, which is -512. Below that, Screen.width + zoom
         // could go negative. There is no upper clamp.
-        if (zoom < (0 - WorldSize))
-            zoom = (0 - WorldSize);
+        if (zoom < -WorldSize)
+            zoom = -WorldSize;
 
         // The arrow keys move the offsets by movespeed every frame the key is held. Left raises
         // xoffset, which shifts the picture right.
@@ -1087,6 +1087,6 @@ public class World : MonoBehaviour
         // With zoom -256, no offsets, and a 512 by 512 screen, the rectangle starts at (128, 128)
         // and is 512 wide: (512 - 256) * 2. The offsets move the origin only.
         // ScaleToFit keeps the square aspect inside that rectangle.
-        GUI.DrawTexture(new Rect((0 - zoom) /2 + xoffset, (0 - zoom) / 2 + yoffset, (Screen.width + zoom) * 2, (Screen.height + zoom) * 2), WorldTexture, ScaleMode.ScaleToFit);
+        GUI.DrawTexture(new Rect(-zoom / 2 + xoffset, -zoom / 2 + yoffset, (Screen.width + zoom) * 2, (Screen.height + zoom) * 2), WorldTexture, ScaleMode.ScaleToFit);
     }
 }
