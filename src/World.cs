@@ -321,8 +321,7 @@ public class World : MonoBehaviour
     {
         if (IsCellInWorld(x, y))
         {
-            CellState c = new CellState(newID, x, y, PowerMutation, Gen);
-            WorldMap[x, y] = c;
+            WorldMap[x, y] = new CellState(newID, x, y, PowerMutation, Gen);
         }
     }
 
