@@ -428,10 +428,10 @@ public class World : MonoBehaviour
                                         // one lucky spread, and 0.32 after two.
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
                                         // The conquered cell gets a new CellState with this cell's
                                         // ID, the parent's power plus any bonus, and the next
@@ -439,7 +439,7 @@ public class World : MonoBehaviour
                                         // CheckActiveCells is still scanning it, a cell taken this
                                         // tick can spread again later in the same tick if the scan
                                         // has not reached it yet.
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         // Land must stay in step with the grid so that seeds drop
                                         // only on land that is still free. Removing a position
                                         // that is not in the list, such as an enemy cell taken in
@@ -470,12 +470,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
@@ -504,12 +504,12 @@ public class World : MonoBehaviour
                                     {
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                                     }
                                 }
@@ -533,12 +533,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
@@ -567,12 +567,12 @@ public class World : MonoBehaviour
                                     {
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                                     }
                                 }
@@ -596,12 +596,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
@@ -630,12 +630,12 @@ public class World : MonoBehaviour
                                     {
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                                     }
                                 }
@@ -659,12 +659,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
@@ -693,12 +693,12 @@ public class World : MonoBehaviour
                                     {
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                                     }
                                 }
@@ -722,12 +722,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
@@ -756,12 +756,12 @@ public class World : MonoBehaviour
                                     {
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                                     }
                                 }
@@ -785,12 +785,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
@@ -819,12 +819,12 @@ public class World : MonoBehaviour
                                     {
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                                     }
                                 }
@@ -848,12 +848,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
@@ -882,12 +882,12 @@ public class World : MonoBehaviour
                                     {
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                                     }
                                 }
@@ -911,12 +911,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
@@ -945,12 +945,12 @@ public class World : MonoBehaviour
                                     {
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                                     }
                                 }
@@ -974,12 +974,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
@@ -1008,12 +1008,12 @@ public class World : MonoBehaviour
                                     {
                                         int Chance = Random.Range(0, 50);
 
-                                        float Rand2 = 0;
+                                        float PowerBonus = 0;
 
                                         if (Chance == 1)
-                                            Rand2 = Random.Range(1f, 2f) / 10f;
+                                            PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                        EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                         Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                                     }
                                 }
@@ -1037,12 +1037,12 @@ public class World : MonoBehaviour
                             {
                                 int Chance = Random.Range(0, 50);
 
-                                float Rand2 = 0;
+                                float PowerBonus = 0;
 
                                 if (Chance == 1)
-                                    Rand2 = Random.Range(1f, 2f) / 10f;
+                                    PowerBonus = Random.Range(1f, 2f) / 10f;
 
-                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + Rand2, CurrentCell.Generation + 1);
+                                EditCell(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y, CurrentCell.CellID, CurrentCell.Power + PowerBonus, CurrentCell.Generation + 1);
                                 Land.Remove(new Vector2Int(CurrentCell.GetNeighbours(i).x, CurrentCell.GetNeighbours(i).y));
                             }
                         }
