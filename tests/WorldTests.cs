@@ -17,7 +17,7 @@ public class WorldTests
     private const string Ids = "?.~3456789abc";
 
     // Kinds 3 to 12 are active and invadable; kind 3 starts with power 1, everything else with 0.
-    private static readonly Cell[] Types = Enumerable.Range(0, 13).Select(id => new Cell
+    private static readonly Cell[] Types = Enumerable.Range(0, Ids.Length).Select(id => new Cell
     {
         Name = Ids[id].ToString(),
         StartPower = id == 3 ? 1 : 0,
